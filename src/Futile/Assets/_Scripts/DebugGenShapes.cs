@@ -4,7 +4,7 @@ public class DebugGenShapes : MonoBehaviour {
 	public GameObject[] vertices=new GameObject[3];
 	public int maxWheels=4;
 	public Car[] cars=new Car[8];
-	public Car[] parents=new Car[2];
+	public Car[] parents=new Car[3];
 	public Car[] selected=new Car[3];
 
 	private bool[] deleteList=new bool[2*8];
@@ -177,6 +177,9 @@ public class DebugGenShapes : MonoBehaviour {
 		bestCar.GetInfo();
 		bestCar.saveCar();
 		for(int i=0;i<selected.Length;i++){
+			if(selected[i]!=null){
+				parents[i]=selected[i];
+			}
 			selected[i]=null;
 		}
 		CleanCars();
