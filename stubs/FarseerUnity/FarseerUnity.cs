@@ -2,7 +2,7 @@
 // these hold the values set on them and nothing moves by itself (the start's move command pushes the car instead).
 using UnityEngine;
 namespace FarseerPhysics.Dynamics {
-	public enum BodyType{Static,Kinematic,Dynamic}
+	public enum BodyType{Static,Dynamic}
 }
 namespace FarseerPhysics.Collision.Shapes {
 	public enum ShapeType{Circle,Polygon}
