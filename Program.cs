@@ -9,8 +9,6 @@ public class Program {
 	public static DebugGenShapes LoadScene(){
 		Engine.Reset();
 		GameObject mainCamera=new GameObject("Main Camera");
-		mainCamera.tag="MainCamera";
-		mainCamera.AddComponent<Camera>();
 		DebugGenShapes game=mainCamera.AddComponent<DebugGenShapes>();
 		game.mat=new Material();
 		// a blank placeholder for the wheel model

@@ -50,13 +50,8 @@ namespace UnityEngine {
 	}
 
 	public class Camera : Component {
-		// the camera of the first object tagged "MainCamera"
-		public static Camera main{
-			get{
-				GameObject[] cameras=GameObject.FindGameObjectsWithTag("MainCamera");
-				return cameras.Length>0?cameras[0].GetComponent<Camera>():null;
-			}
-		}
+		// only DrawLoadCar reads it, and nothing calls DrawLoadCar: the start sets no camera
+		public static Camera main;
 
 		public Vector3 ScreenToViewportPoint(Vector3 point){
 			return new Vector3(point.x/Screen.width,point.y/Screen.height,point.z);
