@@ -63,6 +63,8 @@ public class Program {
 	}
 
 	static void Main(){
+		// Unity keeps PlayerPrefs between runs, and so does the start, in this file
+		PlayerPrefs.Load("PlayerPrefs.txt");
 		DebugGenShapes game=LoadScene();
 		Print();
 		string line;
@@ -73,6 +75,7 @@ public class Program {
 		if(Application.quit){
 			Console.WriteLine("quit");
 		}
+		PlayerPrefs.Save();
 	}
 
 	static void Print(){

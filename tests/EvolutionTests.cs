@@ -4,6 +4,10 @@ using UnityEngine;
 using Xunit;
 
 public class EvolutionTests {
+	public EvolutionTests(){
+		PlayerPrefs.DeleteAll();
+	}
+
 	// one car a distance, each ended by Kill
 	static Car[] Play(DebugGenShapes game,params float[] distances){
 		Car[] cars=new Car[distances.Length];

@@ -2,6 +2,10 @@ using UnityEngine;
 using Xunit;
 
 public class SaveLoadTests {
+	public SaveLoadTests(){
+		PlayerPrefs.DeleteAll();
+	}
+
 	static void Save(DebugGenShapes game,string name){
 		Program.Command(game,"click Save Car");
 		Program.Command(game,"type "+name);
@@ -21,6 +25,9 @@ public class SaveLoadTests {
 		Assert.Equal(1,PlayerPrefs.GetInt("savedCars"));
 		Assert.Equal("Speedy Gonzales the Faste",PlayerPrefs.GetString("0name"));
 		Assert.Equal(game.carScript.getAngle(3),PlayerPrefs.GetFloat("0a3"));
+		// a restart keeps the saved cars
+		Program.LoadScene();
+		Assert.Equal(1,PlayerPrefs.GetInt("savedCars"));
 	}
 
 	[Fact]

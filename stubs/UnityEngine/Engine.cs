@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine, which no registry serves: the frame loop that drives the live MonoBehaviours,
-// time, input, the application, the screen, PlayerPrefs (in memory) and the log (standard output).
+// time, input, the application, the screen, PlayerPrefs (kept in a file between runs) and the log (standard output).
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 namespace UnityEngine {
@@ -89,6 +91,28 @@ namespace UnityEngine {
 	// a missing key reads 0, 0f or ""
 	public class PlayerPrefs {
 		private static Dictionary<string,object> prefs=new Dictionary<string,object>();
+		private static string file;
+
+		// reads the prefs that the last run saved in this file, a line a key: its type (i, f or s), the key and the value
+		public static void Load(string path){
+			file=path;
+			if(!File.Exists(path)){
+				return;
+			}
+			foreach(string line in File.ReadAllLines(path)){
+				string[] parts=line.Split(new char[]{' '},3);
+				prefs[parts[1]]=parts[0]=="i"?int.Parse(parts[2]):parts[0]=="f"?float.Parse(parts[2],CultureInfo.InvariantCulture):(object)parts[2];
+			}
+		}
+		public static void Save(){
+			File.WriteAllLines(file,prefs.Select(p=>(p.Value is int?"i":p.Value is float?"f":"s")+" "+p.Key+" "+System.Convert.ToString(p.Value,CultureInfo.InvariantCulture)));
+		}
+		public static bool HasKey(string key){
+			return prefs.ContainsKey(key);
+		}
+		public static void DeleteAll(){
+			prefs.Clear();
+		}
 
 		public static void SetInt(string key,int value){
 			prefs[key]=value;

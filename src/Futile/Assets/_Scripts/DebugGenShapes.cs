@@ -53,7 +53,7 @@ public class DebugGenShapes : MonoBehaviour {
 
 
 	void Start () {
-		PlayerPrefs.SetInt("savedCars",0);
+		if(!PlayerPrefs.HasKey("savedCars"))PlayerPrefs.SetInt("savedCars",0);
 		GenTrack (1);
 		absoluteBest=carScript;
 		Screen.sleepTimeout = -1;
