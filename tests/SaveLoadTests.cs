@@ -65,6 +65,13 @@ public class SaveLoadTests {
 		Program.Command(game,"click Load Car");
 		Assert.DoesNotContain("button Alpha",GUI.drawn);
 		Assert.Contains("button Beta",GUI.drawn);
+		// loading during the last car of a round: the loaded car ends the round
+		while(game.carCount<7){
+			Program.Command(game,"click Kill");
+		}
+		Program.Command(game,"click Beta");
+		Program.Command(game,"click Kill");
+		Assert.Equal(1,game.generation);
 	}
 
 	[Fact]

@@ -388,7 +388,6 @@ public class DebugGenShapes : MonoBehaviour {
 	}
 
 	void LoadCar(){
-		carCount+=1;
 		if(car!=null){
 			Destroy(car);
 		}
