@@ -42,6 +42,13 @@ public class EvolutionTests {
 	}
 
 	[Fact]
+	public void FirstCarThatWentFurthestIsMatedWithTheNextBestTwo(){
+		DebugGenShapes game=Program.LoadScene();
+		Car[] cars=Play(game,8,7,6,5,4,3,2,1);
+		Assert.Equal(new Car[]{cars[0],cars[1],cars[2]},game.parents);
+	}
+
+	[Fact]
 	public void SelectedCarBecomesAParentThoughOthersWentFurther(){
 		DebugGenShapes game=Program.LoadScene();
 		Car chosen=game.carScript;

@@ -145,9 +145,9 @@ public class DebugGenShapes : MonoBehaviour {
 	}
 	void PickParents(){
 		for (int j=0; j<parents.Length;j++) {
-			parents[j]=cars[0];
+			parents[j]=null;
 			for (int i=0; i<cars.Length; i++) {
-				if(cars[i]!=null && cars[i].GetScore()>parents[j].GetScore()){
+				if(cars[i]!=null && (parents[j]==null || cars[i].GetScore()>parents[j].GetScore())){
 					bool flag=true;
 					for(int k=0;k<parents.Length;k++){
 						if(cars[i]==parents[k]){
