@@ -61,8 +61,6 @@ public class SaveLoadTests {
 		Program.Command(game,"click Load Car");
 		Program.Command(game,"click X 1");
 		Assert.Equal(1,PlayerPrefs.GetInt("savedCars"));
-		Program.Command(game,"click Load Car");
-		Program.Command(game,"click Load Car");
 		Assert.DoesNotContain("button Alpha",GUI.drawn);
 		Assert.Contains("button Beta",GUI.drawn);
 		// loading during the last car of a round: the loaded car ends the round

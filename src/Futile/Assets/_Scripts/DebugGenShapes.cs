@@ -342,6 +342,7 @@ public class DebugGenShapes : MonoBehaviour {
 		}
 		carCount-=1;
 		PlayerPrefs.SetInt("savedCars",carCount);
+		loadedCars=carScript.loadCars();
 	}
 
 	void GenChildCar(){
