@@ -74,7 +74,6 @@ public class SaveLoadTests {
 
 	[Fact]
 	public void SavedCarLoadsWithTheSameNameAndGenes(){
-		PlayerPrefs.SetInt("savedCars",0);
 		Car car=new GameObject("cars").AddComponent<Car>();
 		car.randomCar(4);
 		car.monicker="Zoom";
