@@ -47,7 +47,7 @@ public class DebugGenShapes : MonoBehaviour {
 
 
 	public float averageScore=0.0f;
-	private string averageScoreHistroy = string.Empty;
+	private string averageScoreHistory = string.Empty;
 	private string carScoreHistory=string.Empty;
 	public GUIStyle boxStyle;
 
@@ -128,7 +128,7 @@ public class DebugGenShapes : MonoBehaviour {
 				}
 			}
 			averageScore=(tot)/8.0f;
-			averageScoreHistroy=("Generation: "+generation+" - "+averageScore.ToString("F2")+"\n"+averageScoreHistroy);
+			averageScoreHistory=("Generation: "+generation+" - "+averageScore.ToString("F2")+"\n"+averageScoreHistory);
 			PickParents();
 			carCount=0;
 			carScoreHistory=string.Empty;
@@ -198,7 +198,7 @@ public class DebugGenShapes : MonoBehaviour {
 			GUI.Label(new Rect(Screen.width*0.6f,Screen.height*0.135f,120,50),""+score.ToString("F2")+"m");	
 		}
 		GUI.Label(new Rect(0,Screen.height*0.135f,Screen.width/3,Screen.height),"Current Generation");
-		GUI.Label(new Rect(0,Screen.height*0.168f,Screen.width/3,Screen.height),""+averageScoreHistroy);
+		GUI.Label(new Rect(0,Screen.height*0.168f,Screen.width/3,Screen.height),""+averageScoreHistory);
 		GUI.Label(new Rect(Screen.width*0.3f,Screen.height*0.135f,Screen.width/3,Screen.height),"Previous Generations");
 		GUI.Label(new Rect(Screen.width*0.3f,Screen.height*0.168f,Screen.width/3,Screen.height),""+carScoreHistory);
 		if(GUI.Button(new Rect(0,Screen.height*0.5f,Screen.height*0.3f,Screen.height*0.15f),"Save Car")){
