@@ -148,13 +148,13 @@ public class DebugGenShapes : MonoBehaviour {
 			parents[j]=null;
 			for (int i=0; i<cars.Length; i++) {
 				if(cars[i]!=null && (parents[j]==null || cars[i].GetScore()>parents[j].GetScore())){
-					bool flag=true;
+					bool notParent=true;
 					for(int k=0;k<parents.Length;k++){
 						if(cars[i]==parents[k]){
-							flag=false;
+							notParent=false;
 						}
 					}
-					if(flag){
+					if(notParent){
 						if(cars[i].GetScore()<generation){
 							GenRandomCar(4);
 							parents[j]=carScript;
@@ -313,11 +313,11 @@ public class DebugGenShapes : MonoBehaviour {
 	}
 
 	public void deleteSavedCars(int y){
-		int carCount=PlayerPrefs.GetInt("savedCars");
+		int savedCars=PlayerPrefs.GetInt("savedCars");
 		loadedCars=carScript.loadCars();
-		Debug.Log(carCount);
+		Debug.Log(savedCars);
 		int skips=0;
-		for(int x=0;x<carCount;x++){
+		for(int x=0;x<savedCars;x++){
 
 			if(x==y){
 				skips++;
@@ -340,8 +340,8 @@ public class DebugGenShapes : MonoBehaviour {
 
 
 		}
-		carCount-=1;
-		PlayerPrefs.SetInt("savedCars",carCount);
+		savedCars-=1;
+		PlayerPrefs.SetInt("savedCars",savedCars);
 		loadedCars=carScript.loadCars();
 	}
 
@@ -403,8 +403,8 @@ public class DebugGenShapes : MonoBehaviour {
 		GameObject rect=new GameObject ("rect");
 		rect.transform.localPosition=new Vector3(0,0,0);
 		rect.transform.parent=board.transform;
-		FSBodyComponent body1 = rect.AddComponent<FSBodyComponent>();
-		body1.Type = FarseerPhysics.Dynamics.BodyType.Static;
+		FSBodyComponent trackBody = rect.AddComponent<FSBodyComponent>();
+		trackBody.Type = FarseerPhysics.Dynamics.BodyType.Static;
 		
 		GameObject shapes=new GameObject("shapes");
 		shapes.transform.parent=rect.transform;
@@ -447,51 +447,51 @@ public class DebugGenShapes : MonoBehaviour {
 			break;
 			case 0:
 				
-				float er=(i/7);
+				float turn=(i/7);
 				if (i<4){
-					currentDirection+=er;	
+					currentDirection+=turn;	
 				}else if(i<12){
-					currentDirection-=er;
+					currentDirection-=turn;
 				}else if(i<24){
-					currentDirection+=er;
+					currentDirection+=turn;
 				}else if(i<36){
-					currentDirection-=er;
+					currentDirection-=turn;
 				}else if(i<48){
-					currentDirection+=er;
+					currentDirection+=turn;
 				}else if(i<60){
-					currentDirection-=er;
+					currentDirection-=turn;
 				}else if(i<72){
-					currentDirection+=er;
+					currentDirection+=turn;
 				}else if(i<84){
-					currentDirection-=er;
+					currentDirection-=turn;
 				}else if(i<96){
-					currentDirection+=er;
+					currentDirection+=turn;
 				}else if(i<108){
-					currentDirection-=er;
+					currentDirection-=turn;
 				}else if(i<120){
-					currentDirection+=er;
+					currentDirection+=turn;
 				}else if(i<132){
-					currentDirection-=er;
+					currentDirection-=turn;
 				}else if(i<144){
-					currentDirection+=er;
+					currentDirection+=turn;
 				}else if(i<156){
-					currentDirection-=er;
+					currentDirection-=turn;
 				}else if(i<168){
-					currentDirection+=er;
+					currentDirection+=turn;
 				}else if(i<180){
-					currentDirection-=er;
+					currentDirection-=turn;
 				}else if(i<192){
-					currentDirection+=er;
+					currentDirection+=turn;
 				}else if(i<204){
-					currentDirection-=er;
+					currentDirection-=turn;
 				}else if(i<216){
-					currentDirection+=er;
+					currentDirection+=turn;
 				}else if(i<228){
-					currentDirection-=er;
+					currentDirection-=turn;
 				}else if(i<240){
-					currentDirection+=er;
+					currentDirection+=turn;
 				}else if(i<252){
-					currentDirection-=er;
+					currentDirection-=turn;
 				}
 			break;
 			case 1:
@@ -618,12 +618,12 @@ public class DebugGenShapes : MonoBehaviour {
 		keep=false;
 			for(int p=0;p<2;p++){
 				Debug.Log("Building parent car");
-				GameObject loadDisplay=new GameObject("parent");
-				loadDisplay.tag="ParentCar";
-				loadDisplay.transform.position=new Vector3(-10+20*p,6,0);
-				loadDisplay.AddComponent<Apoptosis>();
+				GameObject parentDisplay=new GameObject("parent");
+				parentDisplay.tag="ParentCar";
+				parentDisplay.transform.position=new Vector3(-10+20*p,6,0);
+				parentDisplay.AddComponent<Apoptosis>();
 				GameObject tri=new GameObject("triangle");
-				tri.transform.parent=loadDisplay.transform;
+				tri.transform.parent=parentDisplay.transform;
 				tri.transform.localPosition=new Vector3(0,0,0);
 				
 				GameObject shapes=new GameObject("shapes");
@@ -666,7 +666,7 @@ public class DebugGenShapes : MonoBehaviour {
 					s.renderer.material=mat;
 					s.renderer.material.color=carScript.getParent(p).getColor(i);
 					if(carScript.getParent(p).HasWheel(i)!=-1){
-						CreateParentWheel(GetXYDirection(carScript.getParent(p).getAngle(i),carScript.getParent(p).getMag(i)),carScript.getParent(p).HasWheel(i),tri.GetComponent<FSBodyComponent>(),loadDisplay);
+						CreateParentWheel(GetXYDirection(carScript.getParent(p).getAngle(i),carScript.getParent(p).getMag(i)),carScript.getParent(p).HasWheel(i),tri.GetComponent<FSBodyComponent>(),parentDisplay);
 					}
 				}
 			
@@ -836,11 +836,11 @@ public class DebugGenShapes : MonoBehaviour {
 		s.GetComponent<LineRenderer>().SetVertexCount(4);
 		s.GetComponent<LineRenderer>().SetWidth(0.2f,0.2f);
 		
-		Triangle trir=gameObject.AddComponent<Triangle>();
-		trir.setFSBody(tri.GetComponent<FSBodyComponent>());
-		trir.setp0(vertices[0].transform);
-		trir.setp1(vertices[1].transform);
-		trir.setp2(vertices[2].transform);
-		return trir;
+		Triangle triangleScript=gameObject.AddComponent<Triangle>();
+		triangleScript.setFSBody(tri.GetComponent<FSBodyComponent>());
+		triangleScript.setp0(vertices[0].transform);
+		triangleScript.setp1(vertices[1].transform);
+		triangleScript.setp2(vertices[2].transform);
+		return triangleScript;
 	}
 }
