@@ -681,9 +681,7 @@ public class DebugGenShapes : MonoBehaviour {
 			BuildParentCars();
 		}
 		keep=false;
-		GameObject[] gos;
-		gos = GameObject.FindGameObjectsWithTag("Car"); 
-		foreach(GameObject go in gos){
+		foreach(GameObject go in GameObject.FindGameObjectsWithTag("Car")){
 			Destroy(go);
 		}
 		car=new GameObject ("car");
