@@ -82,6 +82,10 @@ namespace UnityEngine {
 		public static int sleepTimeout;
 	}
 
+	public class SleepTimeout {
+		public const int NeverSleep=-1;
+	}
+
 	public class Debug {
 		public static void Log(object message){
 			System.Console.WriteLine(message);

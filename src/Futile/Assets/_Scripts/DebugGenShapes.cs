@@ -56,7 +56,7 @@ public class DebugGenShapes : MonoBehaviour {
 		if(!PlayerPrefs.HasKey("savedCars"))PlayerPrefs.SetInt("savedCars",0);
 		GenTrack (1);
 		absoluteBest=carScript;
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		AdMobUnityPlugin.ShowAds();
 		AdMobUnityPlugin.SetBanner("SMART_BANNER");
 		AdMobUnityPlugin.SetPosition("middle", "top");
