@@ -120,14 +120,14 @@ public class DebugGenShapes : MonoBehaviour {
 		stuckTime=-1.0f;
 		carScoreHistory=("Car "+carCount+" - "+carScript.GetScore().ToString("F2")+"m\n"+carScoreHistory);
 		
-		if(carCount==7){
+		if(carCount==cars.Length-1){
 			float tot=0.0f;
 			for(int i=0;i<cars.Length;i++){
 				if(cars[i]!=null){
 					tot+=cars[i].GetScore();
 				}
 			}
-			averageScore=(tot)/8.0f;
+			averageScore=tot/cars.Length;
 			averageScoreHistory=("Generation: "+generation+" - "+averageScore.ToString("F2")+"\n"+averageScoreHistory);
 			PickParents();
 			carCount=0;
