@@ -156,7 +156,7 @@ public class DebugGenShapes : MonoBehaviour {
 					}
 					if(notParent){
 						if(cars[i].GetScore()<generation){
-							GenRandomCar(4);
+							GenRandomCar(maxWheels);
 							parents[j]=carScript;
 						}else {
 							parents[j]=cars[i];
